@@ -58,14 +58,14 @@ namespace Infragistics.Excel
 
 	public class Workbook
 	{
-		internal readonly HSSFWorkbook book = new HSSFWorkbook();
+		private readonly HSSFWorkbook book = new HSSFWorkbook();
 		private readonly Dictionary<string, ICellStyle> styles = new Dictionary<string, ICellStyle>();
 
 		public Worksheets Worksheets { get; }
 
 		public Workbook()
 		{
-			Worksheets = new Worksheets(this);
+			Worksheets = new Worksheets(book);
 		}
 
 		public void Save(string fileName)
@@ -96,11 +96,12 @@ namespace Infragistics.Excel
 			CellFormat[] f = formats.Where(x => x != null).ToArray();
 			string name = First(null, f.Select(x => x.Font.Name)) ?? "Arial";
 			short height = (short)First(0, f.Select(x => x.Font.Height));
-			bool bold = First(ExcelDefaultableBoolean.Default, f.Select(x => x.Font.Bold)) == ExcelDefaultableBoolean.True;
-			bool italic = First(ExcelDefaultableBoolean.Default, f.Select(x => x.Font.Italic)) == ExcelDefaultableBoolean.True;
-			bool strikeout = First(ExcelDefaultableBoolean.Default, f.Select(x => x.Font.Strikeout)) == ExcelDefaultableBoolean.True;
+			Func<Func<CellFormat, ExcelDefaultableBoolean>, bool> on = setting => First(ExcelDefaultableBoolean.Default, f.Select(setting)) == ExcelDefaultableBoolean.True;
+			bool bold = on(x => x.Font.Bold);
+			bool italic = on(x => x.Font.Italic);
+			bool strikeout = on(x => x.Font.Strikeout);
 			string format = First(null, f.Select(x => x.FormatString)) ?? (date ? "m/d/yy" : "General");
-			bool wrap = First(ExcelDefaultableBoolean.Default, f.Select(x => x.WrapText)) == ExcelDefaultableBoolean.True;
+			bool wrap = on(x => x.WrapText);
 			HorizontalCellAlignment align = First(HorizontalCellAlignment.Default, f.Select(x => x.Alignment));
 			if (height == 0)
 				height = 200;
@@ -138,12 +139,12 @@ namespace Infragistics.Excel
 
 	public class Worksheets
 	{
-		private readonly Workbook workbook;
+		private readonly HSSFWorkbook book;
 		internal readonly Dictionary<string, Worksheet> all = new Dictionary<string, Worksheet>(StringComparer.OrdinalIgnoreCase);
 
-		internal Worksheets(Workbook workbook)
+		internal Worksheets(HSSFWorkbook book)
 		{
-			this.workbook = workbook;
+			this.book = book;
 		}
 
 		public Worksheet this[string name]
@@ -161,7 +162,7 @@ namespace Infragistics.Excel
 
 		public Worksheet Add(string name)
 		{
-			return all[name] = new Worksheet(workbook.book.CreateSheet(name));
+			return all[name] = new Worksheet(book.CreateSheet(name));
 		}
 	}
 
