@@ -1,4 +1,3 @@
-using Infragistics.Excel;
 using System.Runtime.InteropServices;
 
 namespace ElleNo
